@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
-using ZendaDex.Api.Utilities;
 using System.Reflection;
 
 namespace ZendaDex.Api
@@ -2133,13 +2132,13 @@ namespace ZendaDex.Api
         {
             bool varHandlingDone = false;
 
-            // Connection/Info_Connection means the link was lost, and Connection/Info_Status means
+            // Connection/Connection_SensorDisconnected means the link was lost, and Connection/Info_Status means
             // it was established. Data/Info_Status carries digital input/output state. Only these
             // three combinations are consumed here.
             switch (aMsgType)
             {
                 case MessageType.Connection:
-                    if (SubMessageType.Info_Connection == aSubMsgType)
+                    if (SubMessageType.Connection_SensorDisconnected == aSubMsgType)
                     {
                         // connection lost
                         OnConnectionLost();

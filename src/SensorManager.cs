@@ -86,7 +86,7 @@ namespace ZendaDex.Api
                 throw new InvalidOperationException();
 
             if (0 > aSensor.CameraIndex)
-                throw new Exception();     // Should never happen
+                return;     // Never registered: a Sensor that never connected
 
             lock (sSensors)
             {
