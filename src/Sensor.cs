@@ -1803,12 +1803,10 @@ namespace ZendaDex.Api
                 char* modelNameAddr = stackalloc char[32];
                 char* partNumberAddr = stackalloc char[16];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorModelName(Handle, modelNameAddr, partNumberAddr));
-                // This string constructor decodes exactly the given number of bytes and does not
-                // stop at the first zero byte. The result is always 32 characters long, including
-                // any padding after the native terminator. The buffer holds 32 chars, which is 64
-                // bytes, but only the first 32 bytes are decoded.
-                aOutModelName = new string((sbyte*)modelNameAddr, 0, 32, Encoding.ASCII);
-                aOutPartNumber = new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII);
+                // The first 32 bytes are decoded and cut at the native terminator, so no padding
+                // remains. The buffer holds 32 chars, which is 64 bytes.
+                aOutModelName = new string((sbyte*)modelNameAddr, 0, 32, Encoding.ASCII).Split('\0')[0];
+                aOutPartNumber = new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1825,9 +1823,8 @@ namespace ZendaDex.Api
             {
                 char* partNumberAddr = stackalloc char[16];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorPartNumber(Handle, partNumberAddr));
-                // Decodes exactly 16 bytes of the 32-byte buffer. The string always has length 16
-                // and is not cut at a terminator.
-                return new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII);
+                // Decodes 16 bytes of the 32-byte buffer and cuts them at the terminator.
+                return new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1844,9 +1841,8 @@ namespace ZendaDex.Api
             {
                 char* serialNumberAddr = stackalloc char[24];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorSerialNumber(Handle, serialNumberAddr));
-                // Always yields 24 characters. Bytes after the native terminator stay in the
-                // string as characters.
-                return new string((sbyte*)serialNumberAddr, 0, 24, Encoding.ASCII);
+                // At most 24 characters, cut at the native terminator.
+                return new string((sbyte*)serialNumberAddr, 0, 24, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1856,10 +1852,9 @@ namespace ZendaDex.Api
             {
                 char* firmwareVersionAddr = stackalloc char[4096];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorFirmwareVersion(Handle, firmwareVersionAddr));
-                // 4096 chars on the stack is 8192 bytes, of which the first 4096 are decoded. The
-                // string always has length 4096, so callers that compare or display it see the
-                // padding too.
-                return new string((sbyte*)firmwareVersionAddr, 0, 4096, Encoding.ASCII);
+                // 4096 chars on the stack is 8192 bytes, of which the first 4096 are decoded and
+                // cut at the native terminator.
+                return new string((sbyte*)firmwareVersionAddr, 0, 4096, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1871,8 +1866,8 @@ namespace ZendaDex.Api
                 char* macAddressBuf = stackalloc char[24];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorMacAddress(Handle, macAddressBuf));
 
-                // Always 24 characters, not cut at the first zero byte.
-                return new string((sbyte*)macAddressBuf, 0, 24, Encoding.ASCII);
+                // At most 24 characters, cut at the first zero byte.
+                return new string((sbyte*)macAddressBuf, 0, 24, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1887,8 +1882,8 @@ namespace ZendaDex.Api
             {
                 char* subnetMaskBuf = stackalloc char[16];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorSubnetMask(Handle, subnetMaskBuf));
-                // Always 16 characters, not cut at the first zero byte.
-                return new string((sbyte*)subnetMaskBuf, 0, 16, Encoding.ASCII);
+                // At most 16 characters, cut at the first zero byte.
+                return new string((sbyte*)subnetMaskBuf, 0, 16, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1904,8 +1899,8 @@ namespace ZendaDex.Api
                 char* gatewayBuf = stackalloc char[16];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorNetworkGateway(Handle, gatewayBuf));
 
-                // Always 16 characters, not cut at the first zero byte.
-                return new string((sbyte*)gatewayBuf, 0, 16, Encoding.ASCII);
+                // At most 16 characters, cut at the first zero byte.
+                return new string((sbyte*)gatewayBuf, 0, 16, Encoding.ASCII).Split('\0')[0];
             }
         }
 
