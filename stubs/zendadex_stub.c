@@ -175,11 +175,11 @@ typedef struct {
 	SRSensor *conn;
 	int detected, acquiring, stopAcq, hasAcqThread, stopTemp, hasTempThread;
 	pthread_t acqThread, tempThread;
-	pthread_cond_t cond;
 	uint32_t profileCounter, imageCounter, tempInterval;
 	double lastImageBytes;
 	TempCB tempCb;
 	void *tempUser;
+	pthread_cond_t cond; /* last: device_reset clears all before it */
 } Device;
 
 #define NUM_DEVICES 2
