@@ -118,6 +118,8 @@ typedef void (*TempCB)(void *, uint32_t, const TemperatureData *, void *);
 #define TIMESTAMP_PERIOD 10 /* 0.1 us steps: one tick is 1 us */
 #define MAX_SXP_REGIONS 16
 #define PATH_SIZE 260
+#define PREFILTER_MIN_DEFAULT 2
+#define PREFILTER_MAX_DEFAULT 40
 
 typedef struct { int32_t x, w, y, h, enabled; } Region;
 
@@ -255,8 +257,8 @@ static void device_reset(Device *d, int i)
 	}
 	s->optimalValue = 128;
 	s->gain = 1;
-	s->prefilterMin = 2;
-	s->prefilterMax = 40;
+	s->prefilterMin = PREFILTER_MIN_DEFAULT;
+	s->prefilterMax = PREFILTER_MAX_DEFAULT;
 	s->startSource = -1;
 	s->startEdge = 1;
 	s->internalFrequency = 1000;
@@ -866,8 +868,8 @@ EXPORT int SR_API_GetGain(void *s, int *aEnable, int *aGain)
 EXPORT int SR_API_SetPrefilterDefault(void *s)
 {
 	DEV(s);
-	d->set.prefilterMin = 2;
-	d->set.prefilterMax = 40;
+	d->set.prefilterMin = PREFILTER_MIN_DEFAULT;
+	d->set.prefilterMax = PREFILTER_MAX_DEFAULT;
 	END(0);
 }
 
@@ -1235,7 +1237,7 @@ static uint8_t *make_metadata(const Device *d, uint32_t aFirst, int aRate, int a
 	*aSize = s->metaDataLevel == META_V2 ? 0x44 : s->metaDataLevel == META_BASIC ? 0x3C : 0;
 	if (!*aSize) return NULL;
 	uint8_t *m = calloc(s->numProfiles, *aSize);
-	double ticks = 1e7 / ((double)aRate * TIMESTAMP_PERIOD);
+	double ticks = aRate > 0 ? 1e7 / ((double)aRate * TIMESTAMP_PERIOD) : 0;
 	for (uint32_t r = 0; r < s->numProfiles; r++) {
 		uint8_t *p = m + (size_t)r * *aSize;
 		put32(p, 0x00, d->imageCounter);
