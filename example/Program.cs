@@ -26,7 +26,7 @@ lSensor.SetNumberOfProfilesToCapture(10);
 lSensor.SetImageAcquisitionType(ImageAcquisitionType.Profile);
 lSensor.SetAcquisitionMode(AcquisitionMode.Snapshot);
 lSensor.OnPilImage += (aSensor, aType, aOriginX, aHeight, aWidth, aProfiles, aIntensities, aThicknesses, aMetaData) =>
-    Console.WriteLine("Profile image {0} x {1} from column {2}, first values: {3}", aWidth, aHeight, aOriginX, string.Join(", ", aProfiles[..8]));
+    Console.WriteLine("Profile image {0} x {1} from column {2}, values at columns {3} to {4}: {5}", aWidth, aHeight, aOriginX, aOriginX + 16, aOriginX + 23, string.Join(", ", aProfiles[16..24]));
 lSensor.StartAcquisition();
 
 lSensor.Disconnect();

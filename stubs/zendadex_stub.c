@@ -1174,16 +1174,15 @@ EXPORT int SR_API_ApplyTransportResolutionOffset(float aOffsetX, Point3F *aPoint
 /* ---------------------------------------------------------------- simulated scene and acquisition */
 
 /*
- * Simulated scene: a flat, slightly tilted plane with a raised block across the middle quarter-to-
- * three-quarters of the imager columns. The laser line lies at imager row
- * line16 / 16 with line16 = 16 * (560 - column / 32) + profile % 16, and 128 rows higher on the
- * block. A profile value is line16 where the line lies inside region 0's rows, the laser is on and
+ * Simulated scene: a flat plane with a raised block across the middle half of the imager columns
+ * (320 to 959). The laser line lies at imager row line16 / 16 with
+ * line16 = 16 * 560 + profile % 16 on the plane, 128 rows higher on the block. A profile value is line16 where the line lies inside region 0's rows, the laser is on and
  * the intensity reaches the 3D threshold of exposure 0; otherwise 0 (no data).
  * Intensity = min(1023, brightness * exposure0 / 10); thickness = 2 + exposure0 / 50.
  */
 static int line16(int aColumn, uint32_t aProfile)
 {
-	int row = 16 * (560 - aColumn / 32) + (int)(aProfile % 16);
+	int row = 16 * 560 + (int)(aProfile % 16);
 	if (aColumn >= IMAGER_W / 4 && aColumn < 3 * IMAGER_W / 4) row -= 16 * 128;
 	return row;
 }

@@ -17,7 +17,7 @@ namespace ZendaDex.Api.Tests
         /// </summary>
         private static int ExpectedProfileValue(int aColumn, uint aProfile)
         {
-            int lRow = 560 - aColumn / 32 - (aColumn >= 320 && aColumn < 960 ? 128 : 0);
+            int lRow = 560 - (aColumn >= 320 && aColumn < 960 ? 128 : 0);
             return 16 * lRow + (int)(aProfile % 16);
         }
 
