@@ -1333,6 +1333,20 @@ static void deliver_image(Device *d)
 	free(prof); free(inten); free(thick); free(live); free(meta);
 }
 
+/* a live image is one frame; every other image holds the profiles to capture */
+static uint32_t profiles_per_image(const Settings *s) { return s->acquisitionType == ACQ_LIVE ? 1 : s->numProfiles; }
+
+/* the wall-clock time aSeconds from now, for pthread_cond_timedwait */
+static struct timespec deadline_after(double aSeconds)
+{
+	struct timespec t;
+	clock_gettime(CLOCK_REALTIME, &t);
+	double ns = t.tv_nsec + aSeconds * 1e9;
+	t.tv_sec += (time_t)(ns / 1e9);
+	t.tv_nsec = (long)fmod(ns, 1e9);
+	return t;
+}
+
 static void *acquisition_thread(void *aArg)
 {
 	Device *d = aArg;
@@ -1340,13 +1354,7 @@ static void *acquisition_thread(void *aArg)
 	while (!d->stopAcq) {
 		deliver_image(d);
 		int overflow, rate = scan_rate(&d->set, &overflow);
-		uint32_t n = d->set.acquisitionType == ACQ_LIVE ? 1 : d->set.numProfiles;
-		double seconds = rate > 0 ? (double)n / rate : 0.1;
-		struct timespec t;
-		clock_gettime(CLOCK_REALTIME, &t);
-		double ns = t.tv_nsec + seconds * 1e9;
-		t.tv_sec += (time_t)(ns / 1e9);
-		t.tv_nsec = (long)fmod(ns, 1e9);
+		struct timespec t = deadline_after(rate > 0 ? (double)profiles_per_image(&d->set) / rate : 0.1);
 		while (!d->stopAcq && pthread_cond_timedwait(&d->cond, &sLock, &t) != ETIMEDOUT)
 			;
 	}
@@ -1393,8 +1401,7 @@ EXPORT int SR_API_GetTransmissionRate(void *s, int *o)
 {
 	DEV(s);
 	int overflow, rate = scan_rate(&d->set, &overflow);
-	uint32_t n = d->set.acquisitionType == ACQ_LIVE ? 1 : d->set.numProfiles;
-	*o = (int)(d->lastImageBytes * rate / n / 1e6);
+	*o = (int)(d->lastImageBytes * rate / profiles_per_image(&d->set) / 1e6);
 	END(0);
 }
 
@@ -1440,11 +1447,7 @@ static void *temperature_thread(void *aArg)
 	Device *d = aArg;
 	lock();
 	while (!d->stopTemp) {
-		struct timespec t;
-		clock_gettime(CLOCK_REALTIME, &t);
-		long long ns = t.tv_nsec + (long long)d->tempInterval * 1000000LL;
-		t.tv_sec += (time_t)(ns / 1000000000LL);
-		t.tv_nsec = (long)(ns % 1000000000LL);
+		struct timespec t = deadline_after(d->tempInterval / 1000.0);
 		while (!d->stopTemp && pthread_cond_timedwait(&d->cond, &sLock, &t) != ETIMEDOUT)
 			;
 		if (d->stopTemp) break;
