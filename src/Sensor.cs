@@ -88,13 +88,20 @@ namespace ZendaDex.Api
         /// <summary>
         /// Runs at most once per instance, guarded by mHasCleanedUp. Unregistering happens on both
         /// the Dispose and the finalizer path, so callbacks for this index stop finding the
-        /// instance. The safe handle is disposed only on the Dispose path; on the finalizer path
-        /// the SafeHandle is left to its own finalization.
+        /// instance. On the Dispose path a sensor still connected is first disconnected from the
+        /// native library, which would otherwise keep calling back with the freed pointer, and the
+        /// safe handle is disposed; on the finalizer path the SafeHandle is left to its own
+        /// finalization.
         /// </summary>
         protected virtual void Dispose(bool aIsDisposing)
         {
             if (!mHasCleanedUp)
             {
+                // disconnect before unregistering, so OnDisconnected still reaches this instance;
+                // the result is not checked, as a failure must not stop the dispose
+                if (aIsDisposing && mIsConnectionEstablished)
+                    NativeMethods.SR_API_DisconnectSensor(mSensorSafeHandle);
+
                 // unregister
                 SensorManager.UnregisterSensor(this);
 

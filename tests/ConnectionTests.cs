@@ -67,6 +67,22 @@ namespace ZendaDex.Api.Tests
         }
 
         [Fact]
+        public void DisposingAConnectedSensorDisconnectsIt()
+        {
+            List<string> lEvents = new List<string>();
+            Sensor lSensor = Connect(40);
+            lSensor.OnDisconnected += aSensor => lEvents.Add("disconnected");
+            // The extra reference keeps the native block allocated, so a native side that still
+            // holds it after the dispose fails this test instead of crashing the run.
+            bool lAddedRef = false;
+            lSensor.Handle.DangerousAddRef(ref lAddedRef);
+
+            lSensor.Dispose();
+            Assert.Equal(new[] { "disconnected" }, lEvents);
+            Assert.True(Connect(40).IsConnectionEstablished);
+        }
+
+        [Fact]
         public void ASensorThatNeverConnectedDisposesWithoutThrowing()
         {
             new Sensor().Dispose();
