@@ -92,8 +92,7 @@ namespace ZendaDex.Api
             DetectedSensor lSensorInfo = new DetectedSensor(aSensorInfoPtr, true);
 
             // ZendaDex API internal use only!
-            if (OnDiscoveryEvent != null)
-                OnDiscoveryEvent(aEventType, lSensorInfo);
+            OnDiscoveryEvent?.Invoke(aEventType, lSensorInfo);
         }
     }
 }

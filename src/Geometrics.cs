@@ -81,7 +81,7 @@ namespace ZendaDex.Api
             if (!mHasValue)
                 return "<no value>";
 
-            return mValue.ToString();
+            return mValue?.ToString() ?? string.Empty;
         }
     }
 }

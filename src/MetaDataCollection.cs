@@ -38,7 +38,7 @@ namespace ZendaDex.Api
             if (IntPtr.Zero == mStartAddress || 0 == mSizeOfMetaData)
                 throw new InvalidOperationException();
 
-            if (aIndex >= mNumberOfMetaData)
+            if (0 > aIndex || aIndex >= mNumberOfMetaData)
                 throw new IndexOutOfRangeException();
 
             // Record i starts at i * record size. For example, with size 0x44, index 2 starts at
@@ -108,8 +108,8 @@ namespace ZendaDex.Api
             {
                 get
                 {
-                    // Reading past the last element raises InvalidOperationException, as
-                    // IEnumerator.Current requires.
+                    // Reading before the first or past the last element raises
+                    // InvalidOperationException, as IEnumerator.Current requires.
                     try { return mCollection[mPosition]; }
                     catch (IndexOutOfRangeException) { throw new InvalidOperationException(); }
                 }

@@ -113,14 +113,13 @@ public class SRSensorSafeHandle : SafeHandle {
 	// Fetches the port number from the native memory.
 	private int GetPort() {
 		CheckState();
-		return Marshal.ReadInt16(handle, sPortOffset);
+		return (UInt16)Marshal.ReadInt16(handle, sPortOffset);
 	}
 
 	// Stores the port number to the native memory.
 	private void SetPort(int aPort) {
 		CheckState();
-		// Only the low 16 bits are stored, so a port above 32767 reads back negative from GetPort,
-		// for example 40000 returns -25536.
+		// Only the low 16 bits are stored, as the native field is an unsigned 16-bit number.
 		Marshal.WriteInt16(handle, sPortOffset, (short)aPort);
 	}
 

@@ -338,6 +338,10 @@ namespace ZendaDex.Api
             if (mHasConnected)
                 throw new ZendaDexApiException(-20174);
 
+            // a failed earlier attempt left its registration and handle; release both first
+            SensorManager.UnregisterSensor(this);
+            mSensorSafeHandle?.Dispose();
+
             // connect the handle and register sensor
             SensorManager.RegisterSensor(this);
 

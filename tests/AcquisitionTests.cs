@@ -90,6 +90,7 @@ namespace ZendaDex.Api.Tests
             ushort[] lProfiles = null, lIntensities = new ushort[1];
             MetaData[] lMetaData = null;
             MetaDataCollection lCollection = null;
+            Exception lBeforeFirst = null, lNegativeIndex = null;
             lSensor.OnPilImageNative += (aSensor, aType, aOriginX, aHeight, aWidth, aProfile, aIntensity, aThickness, aMeta) =>
             {
                 Assert.Equal((ImageDataType.Profile, cOriginX, cProfiles, cWidth), (aType, aOriginX, aHeight, aWidth));
@@ -102,6 +103,8 @@ namespace ZendaDex.Api.Tests
                 lIntensities = aIntensity;
                 lCollection = aMeta;
                 lMetaData = new MetaData[aMeta.Length];
+                lBeforeFirst = Record.Exception(() => aMeta.GetEnumerator().Current);
+                lNegativeIndex = Record.Exception(() => aMeta[-1]);
                 try
                 {
                     for (int i = 0; i < aMeta.Length; i++)
@@ -114,6 +117,8 @@ namespace ZendaDex.Api.Tests
             lSensor.StartAcquisition();
             Assert.Equal(1, lNativeCalls);
             Assert.Null(lIntensities);
+            Assert.IsType<InvalidOperationException>(lBeforeFirst);
+            Assert.IsType<IndexOutOfRangeException>(lNegativeIndex);
             Assert.Equal(cProfiles, lMetaData.Length);
             for (int lRow = 0; lRow < cProfiles; lRow++)
             {
