@@ -42,7 +42,7 @@ namespace ZendaDex.Api
 		/// <summary>
 		/// A fixed 17-character inline buffer, so any address string must fit within it.
 		/// </summary>
-		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = ConstantValues.IPAdrSize)]
 		public string mIPAdr;
 		[MarshalAs(UnmanagedType.U2)]
 		public UInt16 mPortNum;

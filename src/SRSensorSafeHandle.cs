@@ -77,7 +77,7 @@ public class SRSensorSafeHandle : SafeHandle {
 		CheckState();
 		// The field takes at most 16 characters plus the null terminator; a length of 17 or more
 		// would write past the field.
-		if (17 <= aIpAddress.Length) {
+		if (ConstantValues.IPAdrSize <= aIpAddress.Length) {
 			throw new ArgumentException("aIpAddress");
 		}
 
@@ -93,7 +93,7 @@ public class SRSensorSafeHandle : SafeHandle {
 			}
 
 			// clear chars where they don't
-			for (var idx = aIpAddress.Length; 17 > idx; ++idx) {
+			for (var idx = aIpAddress.Length; ConstantValues.IPAdrSize > idx; ++idx) {
 				// Zero-fills from the end of the address through index 16, so the 17-byte field
 				// always ends in a null byte and bytes from a longer earlier address never remain
 				// after a shorter one.

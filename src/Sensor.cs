@@ -336,7 +336,7 @@ namespace ZendaDex.Api
             // A Sensor connects at most once. Disconnect disposes the instance, so a reconnect
             // needs a new Sensor.
             if (mHasConnected)
-                throw new ZendaDexApiException(-20174);
+                throw new ZendaDexApiException(ErrorCodes.ERR_SENSOR_ALREADY_CONNECTED);
 
             // a failed earlier attempt left its registration and handle; release both first
             SensorManager.UnregisterSensor(this);
@@ -724,7 +724,7 @@ namespace ZendaDex.Api
             // that call is taken to mean a preset exists and bufferSize now holds its length. Any
             // other code, success included, goes through CheckErrorCode, and if that does not
             // throw the method returns null.
-            if (-20 == error)
+            if (ErrorCodes.ERR_SR_API_BUFFER_OVERFLOW == error)
             {
                 // Capacity comes from the size reported by the first call. The same value goes
                 // back by reference on the second call.
@@ -1811,13 +1811,13 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* modelNameAddr = stackalloc char[32];
-                char* partNumberAddr = stackalloc char[16];
+                char* modelNameAddr = stackalloc char[Constants.mModelNameSize];
+                char* partNumberAddr = stackalloc char[Constants.mPartNumberSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorModelName(Handle, modelNameAddr, partNumberAddr));
                 // The first 32 bytes are decoded and cut at the native terminator, so no padding
                 // remains. The buffer holds 32 chars, which is 64 bytes.
-                aOutModelName = new string((sbyte*)modelNameAddr, 0, 32, Encoding.ASCII).Split('\0')[0];
-                aOutPartNumber = new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII).Split('\0')[0];
+                aOutModelName = new string((sbyte*)modelNameAddr, 0, Constants.mModelNameSize, Encoding.ASCII).Split('\0')[0];
+                aOutPartNumber = new string((sbyte*)partNumberAddr, 0, Constants.mPartNumberSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1832,10 +1832,10 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* partNumberAddr = stackalloc char[16];
+                char* partNumberAddr = stackalloc char[Constants.mPartNumberSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorPartNumber(Handle, partNumberAddr));
                 // Decodes 16 bytes of the 32-byte buffer and cuts them at the terminator.
-                return new string((sbyte*)partNumberAddr, 0, 16, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)partNumberAddr, 0, Constants.mPartNumberSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1850,10 +1850,10 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* serialNumberAddr = stackalloc char[24];
+                char* serialNumberAddr = stackalloc char[Constants.mSerialNumberSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorSerialNumber(Handle, serialNumberAddr));
                 // At most 24 characters, cut at the native terminator.
-                return new string((sbyte*)serialNumberAddr, 0, 24, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)serialNumberAddr, 0, Constants.mSerialNumberSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1861,11 +1861,11 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* firmwareVersionAddr = stackalloc char[4096];
+                char* firmwareVersionAddr = stackalloc char[Constants.mFirmwareVersionSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorFirmwareVersion(Handle, firmwareVersionAddr));
                 // 4096 chars on the stack is 8192 bytes, of which the first 4096 are decoded and
                 // cut at the native terminator.
-                return new string((sbyte*)firmwareVersionAddr, 0, 4096, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)firmwareVersionAddr, 0, Constants.mFirmwareVersionSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1874,11 +1874,11 @@ namespace ZendaDex.Api
             unsafe
             {
                 // read sensor mac address
-                char* macAddressBuf = stackalloc char[24];
+                char* macAddressBuf = stackalloc char[Constants.mMacAddressSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorMacAddress(Handle, macAddressBuf));
 
                 // At most 24 characters, cut at the first zero byte.
-                return new string((sbyte*)macAddressBuf, 0, 24, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)macAddressBuf, 0, Constants.mMacAddressSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1891,10 +1891,10 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* subnetMaskBuf = stackalloc char[16];
+                char* subnetMaskBuf = stackalloc char[Constants.mSubnetMaskSize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorSubnetMask(Handle, subnetMaskBuf));
                 // At most 16 characters, cut at the first zero byte.
-                return new string((sbyte*)subnetMaskBuf, 0, 16, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)subnetMaskBuf, 0, Constants.mSubnetMaskSize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -1907,11 +1907,11 @@ namespace ZendaDex.Api
         {
             unsafe
             {
-                char* gatewayBuf = stackalloc char[16];
+                char* gatewayBuf = stackalloc char[Constants.mGatewaySize];
                 ApiManager.CheckErrorCode(NativeMethods.SR_API_GetSensorNetworkGateway(Handle, gatewayBuf));
 
                 // At most 16 characters, cut at the first zero byte.
-                return new string((sbyte*)gatewayBuf, 0, 16, Encoding.ASCII).Split('\0')[0];
+                return new string((sbyte*)gatewayBuf, 0, Constants.mGatewaySize, Encoding.ASCII).Split('\0')[0];
             }
         }
 
@@ -2038,7 +2038,7 @@ namespace ZendaDex.Api
                 throw new ObjectDisposedException(GetType().FullName);
 
             if (!mHasConnected)
-                throw new ZendaDexApiException(-1006);
+                throw new ZendaDexApiException(ErrorCodes.ERR_SENSOR_NOT_CONNECTED);
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace ZendaDex.Api
     /// </summary>
     static class SensorManager
     {
-        private static Sensor[] sSensors = new Sensor[16];
+        private static Sensor[] sSensors = new Sensor[Constants.mMaxNumberOfSensors];
         /// <summary>
         /// The offset of mCamIndex is computed once, so the index can be read from a native pointer
         /// without marshaling the whole struct.
@@ -69,7 +69,7 @@ namespace ZendaDex.Api
 
             // All 16 slots are in use.
             if (!lSuccessful)   // Should never happen
-                throw new ZendaDexApiException(-1002);
+                throw new ZendaDexApiException(ErrorCodes.ERR_SENSOR_NUMBER_OUT_OF_RANGE);
         }
 
         internal static Sensor GetSensorByCameraIndex(int aCameraIndex)
