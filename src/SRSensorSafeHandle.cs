@@ -38,8 +38,7 @@ public class SRSensorSafeHandle : SafeHandle {
 	private void Initialize() {
 		// To avoid non-CLS exception, call Marshal.AllocHGlobal. Marshal.AllocHGlobal is not
 		// supported on all platforms. However, we run only on Windows platforms.
-		var helper = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(SRSensor)));
-		SetHandle(helper);
+		SetHandle(Marshal.AllocHGlobal(Marshal.SizeOf(typeof(SRSensor))));
 	}
 
 	// Clean up the handle if the SafeHandle has not been invalidated and these resources
@@ -81,9 +80,7 @@ public class SRSensorSafeHandle : SafeHandle {
 			throw new ArgumentException("aIpAddress");
 		}
 
-		var ReinterpretedHandle = (byte*)handle.ToPointer();
-
-		var ptr = ReinterpretedHandle + sIpAdrOffset;
+		var ptr = (byte*)handle.ToPointer() + sIpAdrOffset;
 		fixed (char* pData = aIpAddress) {
 			// copy chars where they exist
 			for (var idx = 0; aIpAddress.Length > idx; ++idx) {

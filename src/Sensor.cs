@@ -1212,9 +1212,9 @@ namespace ZendaDex.Api
 
         public int Get3DLaserLineBrightnessThreshold(int aExposureIndex)
         {
-            int aThreshold = 0;
-            ApiManager.CheckErrorCode(NativeMethods.SR_API_Get3DLaserLineBrightnessThreshold(Handle, aExposureIndex, out aThreshold));
-            return aThreshold;
+            int threshold = 0;
+            ApiManager.CheckErrorCode(NativeMethods.SR_API_Get3DLaserLineBrightnessThreshold(Handle, aExposureIndex, out threshold));
+            return threshold;
         }
 
         #endregion Acquisition Services
@@ -1985,11 +1985,11 @@ namespace ZendaDex.Api
         [Obsolete("Deprecated as of release 6.0, use GetExposureDuration() instead.")]
         public int GetExposureTime(int aExposureIndex)
         {
-            int aOutExposureTimeInUS = 0;
+            int exposureTimeInUS = 0;
 
-            ApiManager.CheckErrorCode(NativeMethods.SR_API_GetExposureTime(Handle, aExposureIndex, out aOutExposureTimeInUS));
+            ApiManager.CheckErrorCode(NativeMethods.SR_API_GetExposureTime(Handle, aExposureIndex, out exposureTimeInUS));
 
-            return aOutExposureTimeInUS;
+            return exposureTimeInUS;
         }
 
         /// <deprecated>Use SR_API_SetOutputSignal() instead.</deprecated>
@@ -2136,7 +2136,7 @@ namespace ZendaDex.Api
         /// <param name="aMsg">The MSG.</param>
         private void OnStatusMessage(MessageType aMsgType, SubMessageType aSubMsgType, int aMsgData, string aMsg)
         {
-            bool varHandlingDone = false;
+            bool handlingDone = false;
 
             // Connection/Connection_SensorDisconnected means the link was lost, and Connection/Info_Status means
             // it was established. Data/Info_Status carries digital input/output state. Only these
@@ -2148,20 +2148,20 @@ namespace ZendaDex.Api
                     {
                         // connection lost
                         OnConnectionLost();
-                        varHandlingDone = true;
+                        handlingDone = true;
                     }
                     else if (SubMessageType.Info_Status == aSubMsgType)
                     {
                         // we have been connected
                         OnConnectionEstablished();
-                        varHandlingDone = true;
+                        handlingDone = true;
                     }
                     break;
                 case MessageType.Data:
                     if (SubMessageType.Info_Status == aSubMsgType)
                     {
                         HandleIOChangedEvent(aMsgData);
-                        varHandlingDone = true;
+                        handlingDone = true;
                     }
                     break;
             }
@@ -2169,7 +2169,7 @@ namespace ZendaDex.Api
             // Messages consumed above raise their dedicated event only and are never repeated on
             // OnMessage. Every other type and sub-type combination is forwarded to OnMessage
             // unchanged.
-            if (!varHandlingDone)
+            if (!handlingDone)
             {
                 OnMessage?.Invoke(this, aMsgType, aSubMsgType, aMsgData, aMsg);
             }
