@@ -123,7 +123,7 @@ typedef void (*TempCB)(void *, uint32_t, const TemperatureData *, void *);
 
 typedef struct { int32_t x, w, y, h, enabled; } Region;
 
-/* what a parameter set holds (jobs 5-8 and 10-13) */
+/* what a parameter set holds: regions, binning, exposure, gain, prefilter, triggers, laser, acquisition, performance, Z-map */
 typedef struct {
 	Region region[MAX_REGIONS];
 	int32_t binH, binV;
